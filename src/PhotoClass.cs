@@ -311,6 +311,11 @@ namespace EasyStereoscopicView
 
             _MainForm = mainform;
 
+            if (File.Exists(Path.ChangeExtension(path, ".sup")))
+            {
+                eo_Info = ReadSupFile(Path.ChangeExtension(path, ".sup"));
+            }
+
 
         }
 
@@ -358,6 +363,11 @@ namespace EasyStereoscopicView
 
 
             _MainForm = mainform;
+
+            if (File.Exists(Path.ChangeExtension(path, ".sup")))
+            {
+                eo_Info = ReadSupFile(Path.ChangeExtension(path, ".sup"));
+            }
 
 
 
@@ -735,7 +745,7 @@ namespace EasyStereoscopicView
                     // its window.
                     if (band.DataType == DataType.GDT_UInt16)
                     {
-                        short[] data = new short[TwoPowerWidth * TwoPowerHeight];
+                        int[] data = new int[TwoPowerWidth * TwoPowerHeight];
 
                         band.ReadRaster(localx, localy, GetPixelWidth, GetPixelHeight, data, TwoPowerWidth, TwoPowerHeight, 0, 0);
 
@@ -1487,7 +1497,9 @@ namespace EasyStereoscopicView
             {
                 if (pList.Count > 0)
                 {
-                    // A single work item loads the whole list in order.
+                    // A single work item loads the whole list in order. The flag is set before
+                    // the item is queued, so a call before the worker starts queues no second one.
+                    LoadNotFinish = true;
                     System.Threading.ThreadPool.QueueUserWorkItem(wcb, pList);
                 }
             }
