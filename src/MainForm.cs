@@ -43,6 +43,26 @@ namespace EasyStereoscopicView
         /// </summary>
         internal bool OpenPhoto(string path, int side)
         {
+            if (!ReplacePhoto(path, side))
+            {
+                return false;
+            }
+
+            photoPaths[side] = path;
+            centerX[side] = photos[side].Pixelsize_X_x1 / 2;
+            centerY[side] = photos[side].Pixelsize_Y_x1 / 2;
+
+            ShowStatus();
+            glControl1.Invalidate();
+            return true;
+        }
+
+        /// <summary>
+        /// Opens path at the current reading level and, when that works, releases the photo on
+        /// that side and puts the new one in its place.
+        /// </summary>
+        private bool ReplacePhoto(string path, int side)
+        {
             PhotoClass photo = new PhotoClass(path, readLevel, this);
             if (photo.Pixelsize_X == 0)
             {
@@ -51,12 +71,6 @@ namespace EasyStereoscopicView
 
             ReleasePhoto(photos[side]);
             photos[side] = photo;
-            photoPaths[side] = path;
-            centerX[side] = photo.Pixelsize_X_x1 / 2;
-            centerY[side] = photo.Pixelsize_Y_x1 / 2;
-
-            ShowStatus();
-            glControl1.Invalidate();
             return true;
         }
 
@@ -151,15 +165,9 @@ namespace EasyStereoscopicView
 
             for (int side = 0; side < 2; side++)
             {
-                if (photos[side] == null)
+                if (photos[side] != null)
                 {
-                    continue;
-                }
-                PhotoClass photo = new PhotoClass(photoPaths[side], readLevel, this);
-                if (photo.Pixelsize_X != 0)
-                {
-                    ReleasePhoto(photos[side]);
-                    photos[side] = photo;
+                    ReplacePhoto(photoPaths[side], side);
                 }
             }
 
