@@ -243,10 +243,15 @@ namespace EasyStereoscopicView
 
             GL.BindTexture(TextureTarget.Texture2D, textureId);
 
-            // The worker adds tiles while this loop runs, so the list is walked by index.
+            // The worker adds tiles while this loop runs, so the list is walked by index and each
+            // tile is taken under the lock that the worker adds it under.
             for (int i = 0; i < photo.TileList.Count; i++)
             {
-                TextureTile tile = photo.TileList[i];
+                TextureTile tile;
+                lock (photo.TileList)
+                {
+                    tile = photo.TileList[i];
+                }
                 double left = tile.col * tile.tilesize;
                 double right = left + tile.width;
                 double top = tile.row * tile.tilesize;

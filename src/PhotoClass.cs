@@ -783,7 +783,10 @@ namespace EasyStereoscopicView
                         tile.width = GetwidthMemo;
                         tile.height = GetheightMemo;
 
-                        tileList.Add(tile);
+                        lock (tileList)
+                        {
+                            tileList.Add(tile);
+                        }
 
                     }
                     else
@@ -822,7 +825,10 @@ namespace EasyStereoscopicView
                         tile.width = GetwidthMemo;
                         tile.height = GetheightMemo;
 
-                        tileList.Add(tile);
+                        lock (tileList)
+                        {
+                            tileList.Add(tile);
+                        }
                     }
 
 
@@ -1114,7 +1120,10 @@ namespace EasyStereoscopicView
                         tile.width = GetwidthMemo;
                         tile.height = GetheightMemo;
 
-                        tileList.Add(tile);
+                        lock (tileList)
+                        {
+                            tileList.Add(tile);
+                        }
 
                     }
                     else
@@ -1155,7 +1164,10 @@ namespace EasyStereoscopicView
                         tile.width = GetwidthMemo;
                         tile.height = GetheightMemo;
 
-                        tileList.Add(tile);
+                        lock (tileList)
+                        {
+                            tileList.Add(tile);
+                        }
                     }
 
 
@@ -1179,13 +1191,17 @@ namespace EasyStereoscopicView
         /// </summary>
         public bool SetTextureImg(int viewWidth, int viewHeight, int centerPixelX, int centerPixelY, bool Mode)
         {
-            // Background mode does nothing while a batch is still loading. Synchronous mode goes
-            // ahead anyway.
+            // Background mode does nothing while a batch is still loading. Synchronous mode waits
+            // for the batch to finish, so that only one thread changes tileList.
             if (LoadNotFinish == true)
             {
                 if (Mode == true)
                 {
                     return false;
+                }
+                while (LoadNotFinish == true)
+                {
+                    System.Threading.Thread.Sleep(10);
                 }
             }
             bool retflag = false;

@@ -109,6 +109,20 @@ namespace EasyStereoscopicView.Tests
 
                 Assert.True(TestImage.Pump(() => photo.TileList.Count == 9 && !photo.LoadNotFinish && redraws == 8));
                 Assert.All(photo.TileList, t => AssertTileShowsImage(t, 3));
+
+                // A synchronous call during a batch waits for it, so none of its tiles is added
+                // after the call.
+                hold.Reset();
+                for (int i = 0; i < 64; i++)
+                {
+                    ThreadPool.QueueUserWorkItem(s => hold.WaitOne());
+                }
+                photo.SetTextureImg(3000, 800, 1200, 1100, true);
+                new Thread(() => { Thread.Sleep(500); hold.Set(); }).Start();
+                photo.SetTextureImg(1000, 800, 1200, 1100, false);
+                Assert.True(TestImage.Pump(() => !photo.LoadNotFinish));
+                Assert.Equal(9, photo.TileList.Count);
+                Assert.All(photo.TileList, t => Assert.Equal(1008, t.tilesize));
                 photo.Crear();
             }
         }
