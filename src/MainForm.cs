@@ -87,7 +87,7 @@ namespace EasyStereoscopicView
             {
                 Thread.Sleep(10);
             }
-            photo.Crear();
+            photo.Clear();
         }
 
         private void ShowStatus()

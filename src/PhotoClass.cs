@@ -135,7 +135,7 @@ namespace EasyStereoscopicView
         {
             get { return pixelsize_Y; }
         }
-        public string Extinsion
+        public string Extension
         {
             get { return extension; }
         }
@@ -1561,7 +1561,7 @@ namespace EasyStereoscopicView
 
 
 
-        public void Crear()
+        public void Clear()
         {
             ds.Dispose();
         }

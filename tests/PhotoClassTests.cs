@@ -62,7 +62,7 @@ namespace EasyStereoscopicView.Tests
                 AssertTileShowsImage(tile, bands);
             }
             Assert.Equal(9, photo.TileList.Select(t => t.row * 3 + t.col).Distinct().Count());
-            photo.Crear();
+            photo.Clear();
         }
 
         [Fact]
@@ -79,7 +79,7 @@ namespace EasyStereoscopicView.Tests
             photo.SetTextureImg(3000, 800, 1200, 1100, false);
             Assert.Equal(4, photo.TileList.Count);
             Assert.All(photo.TileList, t => Assert.Equal(2016, t.tilesize));
-            photo.Crear();
+            photo.Clear();
         }
 
         [Fact]
@@ -123,7 +123,7 @@ namespace EasyStereoscopicView.Tests
                 Assert.True(TestImage.Pump(() => !photo.LoadNotFinish));
                 Assert.Equal(9, photo.TileList.Count);
                 Assert.All(photo.TileList, t => Assert.Equal(1008, t.tilesize));
-                photo.Crear();
+                photo.Clear();
             }
         }
 
