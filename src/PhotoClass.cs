@@ -769,7 +769,7 @@ namespace EasyStereoscopicView
                                 work = (byte)(data[a * TwoPowerHeight + b] / 256) << 16 | work;
                                 // Rows are written bottom-up: source row 0 lands in the last
                                 // texture row. framePos_Upper/Lower assume this order.
-                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = (int)work;
+                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = work;
 
                             }
                         }
@@ -811,9 +811,9 @@ namespace EasyStereoscopicView
                                 // 8-bit grey is packed as 0x00BBGGRR with all three bytes equal.
                                 // The top byte stays 0.
                                 work = data[a * TwoPowerHeight + b];
-                                work = (byte)(data[a * TwoPowerHeight + b]) << 8 | work;
-                                work = (byte)(data[a * TwoPowerHeight + b]) << 16 | work;
-                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = (int)work;
+                                work = data[a * TwoPowerHeight + b] << 8 | work;
+                                work = data[a * TwoPowerHeight + b] << 16 | work;
+                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = work;
 
                             }
                         }
@@ -1108,7 +1108,7 @@ namespace EasyStereoscopicView
                                 work = (byte)(dataR[a * TwoPowerHeight + b] / 256);
                                 work = (byte)(dataG[a * TwoPowerHeight + b] / 256) << 8 | work;
                                 work = (byte)(dataB[a * TwoPowerHeight + b] / 256) << 16 | work;
-                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = (int)work;
+                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = work;
 
                             }
                         }
@@ -1149,10 +1149,10 @@ namespace EasyStereoscopicView
                             for (b = 0; b < TwoPowerWidth; b++)
                             {
                                 work = 0;
-                                work = (byte)(dataR[a * TwoPowerHeight + b]);
-                                work = (byte)(dataG[a * TwoPowerHeight + b]) << 8 | work;
-                                work = (byte)(dataB[a * TwoPowerHeight + b]) << 16 | work;
-                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = (int)work;
+                                work = dataR[a * TwoPowerHeight + b];
+                                work = dataG[a * TwoPowerHeight + b] << 8 | work;
+                                work = dataB[a * TwoPowerHeight + b] << 16 | work;
+                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = work;
 
                             }
                         }
