@@ -388,7 +388,6 @@ namespace EasyStereoscopicView
             int i;
             int j;
             int check = 0;
-            double seconds = 0;
             for (i = 0; i < lines.Length; i++)
             {
                 if (lines[i].StartsWith("GROUND_ZERO"))
@@ -425,21 +424,18 @@ namespace EasyStereoscopicView
 
                                 case 3:
 
-                                    seconds = Double.Parse(words[j]);
-                                    eo_Info.pic_eo_Omega = seconds;
+                                    eo_Info.pic_eo_Omega = Double.Parse(words[j]);
                                     check++;
                                     break;
 
                                 case 4:
 
-                                    seconds = Double.Parse(words[j]);
-                                    eo_Info.pic_eo_Phi = seconds;
+                                    eo_Info.pic_eo_Phi = Double.Parse(words[j]);
                                     check++;
                                     break;
 
                                 case 5:
-                                    seconds = Double.Parse(words[j]);
-                                    eo_Info.pic_eo_Kappa = seconds;
+                                    eo_Info.pic_eo_Kappa = Double.Parse(words[j]);
                                     check++;
                                     break;
 
@@ -1574,18 +1570,11 @@ namespace EasyStereoscopicView
         {
             LoadNotFinish = true;
 
-            int tmpRow;
-            int tmpCol;
-            int tmpPos;
-            int tmpSize;
+            List<GetRectImgParam> pList = (List<GetRectImgParam>)param;
 
-            for (int i = 0; i < ((List<GetRectImgParam>)param).Count; i++)
+            for (int i = 0; i < pList.Count; i++)
             {
-                tmpRow = ((List<GetRectImgParam>)param)[i].row;
-                tmpCol = ((List<GetRectImgParam>)param)[i].col;
-                tmpSize = ((List<GetRectImgParam>)param)[i].size;
-                tmpPos = ((List<GetRectImgParam>)param)[i].pos;
-                GetRectImage(tmpRow, tmpCol, tmpSize, tmpPos);
+                GetRectImage(pList[i].row, pList[i].col, pList[i].size, pList[i].pos);
 
                 _MainForm.ViewRedraw();
 
