@@ -87,7 +87,7 @@ namespace EasyStereoscopicView
             {
                 Thread.Sleep(10);
             }
-            photo.Clear();
+            photo.Crear();
         }
 
         private void ShowStatus()

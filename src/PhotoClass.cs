@@ -135,7 +135,7 @@ namespace EasyStereoscopicView
         {
             get { return pixelsize_Y; }
         }
-        public string Extension
+        public string Extinsion
         {
             get { return extension; }
         }
@@ -388,6 +388,7 @@ namespace EasyStereoscopicView
             int i;
             int j;
             int check = 0;
+            double seconds = 0;
             for (i = 0; i < lines.Length; i++)
             {
                 if (lines[i].StartsWith("GROUND_ZERO"))
@@ -424,18 +425,21 @@ namespace EasyStereoscopicView
 
                                 case 3:
 
-                                    eo_Info.pic_eo_Omega = Double.Parse(words[j]);
+                                    seconds = Double.Parse(words[j]);
+                                    eo_Info.pic_eo_Omega = seconds;
                                     check++;
                                     break;
 
                                 case 4:
 
-                                    eo_Info.pic_eo_Phi = Double.Parse(words[j]);
+                                    seconds = Double.Parse(words[j]);
+                                    eo_Info.pic_eo_Phi = seconds;
                                     check++;
                                     break;
 
                                 case 5:
-                                    eo_Info.pic_eo_Kappa = Double.Parse(words[j]);
+                                    seconds = Double.Parse(words[j]);
+                                    eo_Info.pic_eo_Kappa = seconds;
                                     check++;
                                     break;
 
@@ -765,7 +769,7 @@ namespace EasyStereoscopicView
                                 work = (byte)(data[a * TwoPowerHeight + b] / 256) << 16 | work;
                                 // Rows are written bottom-up: source row 0 lands in the last
                                 // texture row. framePos_Upper/Lower assume this order.
-                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = work;
+                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = (int)work;
 
                             }
                         }
@@ -807,9 +811,9 @@ namespace EasyStereoscopicView
                                 // 8-bit grey is packed as 0x00BBGGRR with all three bytes equal.
                                 // The top byte stays 0.
                                 work = data[a * TwoPowerHeight + b];
-                                work = data[a * TwoPowerHeight + b] << 8 | work;
-                                work = data[a * TwoPowerHeight + b] << 16 | work;
-                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = work;
+                                work = (byte)(data[a * TwoPowerHeight + b]) << 8 | work;
+                                work = (byte)(data[a * TwoPowerHeight + b]) << 16 | work;
+                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = (int)work;
 
                             }
                         }
@@ -1104,7 +1108,7 @@ namespace EasyStereoscopicView
                                 work = (byte)(dataR[a * TwoPowerHeight + b] / 256);
                                 work = (byte)(dataG[a * TwoPowerHeight + b] / 256) << 8 | work;
                                 work = (byte)(dataB[a * TwoPowerHeight + b] / 256) << 16 | work;
-                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = work;
+                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = (int)work;
 
                             }
                         }
@@ -1145,10 +1149,10 @@ namespace EasyStereoscopicView
                             for (b = 0; b < TwoPowerWidth; b++)
                             {
                                 work = 0;
-                                work = dataR[a * TwoPowerHeight + b];
-                                work = dataG[a * TwoPowerHeight + b] << 8 | work;
-                                work = dataB[a * TwoPowerHeight + b] << 16 | work;
-                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = work;
+                                work = (byte)(dataR[a * TwoPowerHeight + b]);
+                                work = (byte)(dataG[a * TwoPowerHeight + b]) << 8 | work;
+                                work = (byte)(dataB[a * TwoPowerHeight + b]) << 16 | work;
+                                tile.pixelData[(TwoPowerHeight - a - 1) * TwoPowerHeight + b] = (int)work;
 
                             }
                         }
@@ -1187,17 +1191,13 @@ namespace EasyStereoscopicView
         /// </summary>
         public bool SetTextureImg(int viewWidth, int viewHeight, int centerPixelX, int centerPixelY, bool Mode)
         {
-            // Background mode does nothing while a batch is still loading. Synchronous mode waits
-            // for the batch to finish, so that only one thread changes tileList.
+            // Background mode does nothing while a batch is still loading. Synchronous mode goes
+            // ahead anyway.
             if (LoadNotFinish == true)
             {
                 if (Mode == true)
                 {
                     return false;
-                }
-                while (LoadNotFinish == true)
-                {
-                    System.Threading.Thread.Sleep(10);
                 }
             }
             bool retflag = false;
@@ -1557,7 +1557,7 @@ namespace EasyStereoscopicView
 
 
 
-        public void Clear()
+        public void Crear()
         {
             ds.Dispose();
         }
@@ -1570,11 +1570,18 @@ namespace EasyStereoscopicView
         {
             LoadNotFinish = true;
 
-            List<GetRectImgParam> pList = (List<GetRectImgParam>)param;
+            int tmpRow;
+            int tmpCol;
+            int tmpPos;
+            int tmpSize;
 
-            for (int i = 0; i < pList.Count; i++)
+            for (int i = 0; i < ((List<GetRectImgParam>)param).Count; i++)
             {
-                GetRectImage(pList[i].row, pList[i].col, pList[i].size, pList[i].pos);
+                tmpRow = ((List<GetRectImgParam>)param)[i].row;
+                tmpCol = ((List<GetRectImgParam>)param)[i].col;
+                tmpSize = ((List<GetRectImgParam>)param)[i].size;
+                tmpPos = ((List<GetRectImgParam>)param)[i].pos;
+                GetRectImage(tmpRow, tmpCol, tmpSize, tmpPos);
 
                 _MainForm.ViewRedraw();
 

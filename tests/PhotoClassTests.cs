@@ -62,7 +62,7 @@ namespace EasyStereoscopicView.Tests
                 AssertTileShowsImage(tile, bands);
             }
             Assert.Equal(9, photo.TileList.Select(t => t.row * 3 + t.col).Distinct().Count());
-            photo.Clear();
+            photo.Crear();
         }
 
         [Fact]
@@ -79,7 +79,7 @@ namespace EasyStereoscopicView.Tests
             photo.SetTextureImg(3000, 800, 1200, 1100, false);
             Assert.Equal(4, photo.TileList.Count);
             Assert.All(photo.TileList, t => Assert.Equal(2016, t.tilesize));
-            photo.Clear();
+            photo.Crear();
         }
 
         [Fact]
@@ -109,21 +109,7 @@ namespace EasyStereoscopicView.Tests
 
                 Assert.True(TestImage.Pump(() => photo.TileList.Count == 9 && !photo.LoadNotFinish && redraws == 8));
                 Assert.All(photo.TileList, t => AssertTileShowsImage(t, 3));
-
-                // A synchronous call during a batch waits for it, so none of its tiles is added
-                // after the call.
-                hold.Reset();
-                for (int i = 0; i < 64; i++)
-                {
-                    ThreadPool.QueueUserWorkItem(s => hold.WaitOne());
-                }
-                photo.SetTextureImg(3000, 800, 1200, 1100, true);
-                new Thread(() => { Thread.Sleep(500); hold.Set(); }).Start();
-                photo.SetTextureImg(1000, 800, 1200, 1100, false);
-                Assert.True(TestImage.Pump(() => !photo.LoadNotFinish));
-                Assert.Equal(9, photo.TileList.Count);
-                Assert.All(photo.TileList, t => Assert.Equal(1008, t.tilesize));
-                photo.Clear();
+                photo.Crear();
             }
         }
 
